@@ -20,11 +20,38 @@ public partial class CADLayer : IDisposable
 	public unsafe CADLayer(VelvovexCAD.Layer* nativeMarkup)
 	{
 		_nativeMarkup = nativeMarkup;
+		// The field keeps the delegate alive for as long as the native layer may call it.
+		_nodeMoveEventDelegate = new NodeMoveDelegate(raise_NodeMoveEvent);
+		if (nativeMarkup != null)
+		{
+			nativeMarkup->SetNodeMoveCallback(Marshal.GetFunctionPointerForDelegate(_nodeMoveEventDelegate));
+		}
 	}
 
 	private unsafe void Dispose_Native()
 	{
 		_nativeMarkup = null;
+	}
+
+	/// <summary>
+	/// Hands the points, three doubles each, and the arrow's look to the native layer, which keeps
+	/// the arrow and returns its id.
+	/// </summary>
+	public unsafe int AddArrow(ref CADTypes.Coordinate3D[] points, System.Drawing.Color colour, double lineWidth,
+		CADTypes.MarkupPosition arrowPosition, double arrowHeadSize, double arrowHeadRatio)
+	{
+		fixed (CADTypes.Coordinate3D* nativePoints = points)
+		{
+			return _nativeMarkup->AddArrow((double*)nativePoints, points.Length, colour.ToArgb(), lineWidth,
+				(int)arrowPosition, arrowHeadSize, arrowHeadRatio);
+		}
+	}
+
+	public int AddArrow(ref CADTypes.Coordinate3D start, ref CADTypes.Coordinate3D end, System.Drawing.Color colour, double lineWidth,
+		CADTypes.MarkupPosition arrowPosition, double arrowHeadSize, double arrowHeadRatio)
+	{
+		CADTypes.Coordinate3D[] points = { start, end };
+		return AddArrow(ref points, colour, lineWidth, arrowPosition, arrowHeadSize, arrowHeadRatio);
 	}
 
 	/// <summary>

@@ -31,6 +31,25 @@ namespace Velvovex
     public double[] PickedPoint;
     
     /// <summary>
+    /// Copies every field of the engine's details, so nothing refers to native memory afterwards.
+    /// </summary>
+    public unsafe CADShapeDetails(VelvovexCAD.ShapeDetails* details)
+    {
+      Type = (ShapeType)details->Type;
+      FaceId = details->FaceId;
+      Radius = details->Radius;
+      Length = details->Length;
+      Normal = new double[] { details->Normal[0], details->Normal[1], details->Normal[2] };
+      Origin = new double[] { details->Origin[0], details->Origin[1], details->Origin[2] };
+      Direction = new double[] { details->Direction[0], details->Direction[1], details->Direction[2] };
+      Apex = new double[] { details->Apex[0], details->Apex[1], details->Apex[2] };
+      Angle = details->Angle;
+      MaxCurv = details->MaxCurv;
+      CurvDir = new double[] { details->CurvDir[0], details->CurvDir[1], details->CurvDir[2] };
+      PickedPoint = new double[] { details->PickedPoint[0], details->PickedPoint[1], details->PickedPoint[2] };
+    }
+    
+    /// <summary>
     /// Int-backed with fixed values, so the numbers must stay stable if shapes are mapped to or
     /// from integer codes elsewhere.
     /// </summary>

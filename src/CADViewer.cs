@@ -4,8 +4,8 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Runtime.InteropServices;
 
-using CADTypes;
-using DMEInterface;
+using static Velvovex.CADTypes;
+using DMEPacketType = VelvovexCAD.DMEPacketType;
 
 // This Class (CADViewer.CADViewer) provides the managed interface between native code
 // and a .NET Window Form
@@ -159,6 +159,23 @@ namespace Velvovex
             GC.KeepAlive(_pickedPointDelegateDeferred);
             GC.KeepAlive(_pickedShapeDelegateDeferred);
             GC.KeepAlive(_DMEInterfaceDelegateDeferred);
+
+            // Hand the native viewer its name, its parent window and the callbacks. The name is a
+            // UTF-16 copy that the context frees on leaving; the viewer keeps its own copy.
+            using (msclr.interop.marshal_context context = new msclr.interop.marshal_context())
+            {
+                char* name;
+                context._clean_up_list.AddLast(new msclr.interop.UnmanagedStringHolder(&name, appName));
+                _nativeCADViewer->Initialise(name, hwndParent,
+                    Marshal.GetFunctionPointerForDelegate(_mouseButtonEventDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_locationEventDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_keyboardEventDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_viewChangeDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_pickedPointDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_pickedShapeDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_DMEInterfaceDelegate),
+                    Marshal.GetFunctionPointerForDelegate(_fileLoadStateDelegate));
+            }
         }
 
         /// <summary>

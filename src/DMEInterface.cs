@@ -43,6 +43,23 @@ public partial class DMEInterface
 		public uint PacketSize;
 
 		/// <summary>
+		/// An empty packet, carrying neither a type nor a signature.
+		/// </summary>
+		public DMEPacket_Base()
+		{
+		}
+
+		/// <summary>
+		/// A packet of this interface: the type is set and the signature stamped, so that IsValid
+		/// judges it by the id.
+		/// </summary>
+		public DMEPacket_Base(DMEPacketType packetType)
+		{
+			PacketType = packetType;
+			Signature = new Guid(DMEInterface.InterfaceSignatureString);
+		}
+
+		/// <summary>
 		/// Marshals the result as a single byte rather than a four-byte BOOL.
 		/// </summary>
 		[return: MarshalAs(UnmanagedType.U1)]
@@ -96,6 +113,13 @@ public partial class DMEInterface
 	{
 		public string Command;
 		public string Args;
+
+		public unsafe DMEPacket_AppCommand(VelvovexCAD.DMEPacket_AppCommand* native)
+			: base(DMEPacketType.DMEPKT_AppCmd)
+		{
+			Command = new string(native->Command);
+			Args = new string(native->Args);
+		}
 	}
 
 
@@ -132,6 +156,16 @@ public partial class DMEInterface
 		public ButtonStates Buttons;
 		public double MaxCurvature;
 		public double[] MaxCurvDir;
+
+		public unsafe DMEPacket_Update(VelvovexCAD.DMEPacket_Update* native)
+			: base(DMEPacketType.DMEPKT_Update)
+		{
+			Position = new double[] { native->Position[0], native->Position[1], native->Position[2] };
+			ApproachVector = new double[] { native->ApproachVector[0], native->ApproachVector[1], native->ApproachVector[2] };
+			Buttons = (ButtonStates)native->Buttons;
+			MaxCurvature = native->MaxCurvature;
+			MaxCurvDir = new double[] { native->MaxCurvDir[0], native->MaxCurvDir[1], native->MaxCurvDir[2] };
+		}
 	};
 
 
@@ -152,6 +186,15 @@ public partial class DMEInterface
 		public double[] Origin;
 		public double[] XCoordinate;
 		public double[] YCoordinate;
+
+		public unsafe DMEPacket_XYAlignment(VelvovexCAD.DMEPacket_XYAlignment* native)
+			: base(DMEPacketType.DMEPKT_XYAlignment)
+		{
+			Command = (XYAlignmentCommand)native->Command;
+			Origin = new double[] { native->Origin[0], native->Origin[1], native->Origin[2] };
+			XCoordinate = new double[] { native->XCoordinate[0], native->XCoordinate[1], native->XCoordinate[2] };
+			YCoordinate = new double[] { native->YCoordinate[0], native->YCoordinate[1], native->YCoordinate[2] };
+		}
 	};
 }
 }

@@ -48,6 +48,13 @@ public class GeometryEngine : IDisposable
 		_pointsFitStateDelegate = new PointsFitStateDelegate(OnPointsFitStateCallback);
 		// and keep it loaded for the rest of our runtime
 		GC.KeepAlive(_pointsFitStateDelegate);
+
+		// Hand both to the native kernel; after CADInterface.Dispose there is none to hand them to.
+		if (nativeCADKernel != null)
+		{
+			nativeCADKernel->SetCallbacks(Marshal.GetFunctionPointerForDelegate(_fileLoadStateDelegate),
+				Marshal.GetFunctionPointerForDelegate(_pointsFitStateDelegate));
+		}
 	}
 
 
