@@ -39,14 +39,14 @@ namespace Velvovex
       FaceId = details->FaceId;
       Radius = details->Radius;
       Length = details->Length;
-      Normal = new double[] { details->Normal[0], details->Normal[1], details->Normal[2] };
-      Origin = new double[] { details->Origin[0], details->Origin[1], details->Origin[2] };
-      Direction = new double[] { details->Direction[0], details->Direction[1], details->Direction[2] };
-      Apex = new double[] { details->Apex[0], details->Apex[1], details->Apex[2] };
+      Normal = NativeVector.ToArray(details->Normal);
+      Origin = NativeVector.ToArray(details->Origin);
+      Direction = NativeVector.ToArray(details->Direction);
+      Apex = NativeVector.ToArray(details->Apex);
       Angle = details->Angle;
       MaxCurv = details->MaxCurv;
-      CurvDir = new double[] { details->CurvDir[0], details->CurvDir[1], details->CurvDir[2] };
-      PickedPoint = new double[] { details->PickedPoint[0], details->PickedPoint[1], details->PickedPoint[2] };
+      CurvDir = NativeVector.ToArray(details->CurvDir);
+      PickedPoint = NativeVector.ToArray(details->PickedPoint);
     }
     
     /// <summary>

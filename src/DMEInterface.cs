@@ -160,11 +160,11 @@ public partial class DMEInterface
 		public unsafe DMEPacket_Update(VelvovexCAD.DMEPacket_Update* native)
 			: base(DMEPacketType.DMEPKT_Update)
 		{
-			Position = new double[] { native->Position[0], native->Position[1], native->Position[2] };
-			ApproachVector = new double[] { native->ApproachVector[0], native->ApproachVector[1], native->ApproachVector[2] };
+			Position = NativeVector.ToArray(native->Position);
+			ApproachVector = NativeVector.ToArray(native->ApproachVector);
 			Buttons = (ButtonStates)native->Buttons;
 			MaxCurvature = native->MaxCurvature;
-			MaxCurvDir = new double[] { native->MaxCurvDir[0], native->MaxCurvDir[1], native->MaxCurvDir[2] };
+			MaxCurvDir = NativeVector.ToArray(native->MaxCurvDir);
 		}
 	};
 
@@ -191,9 +191,9 @@ public partial class DMEInterface
 			: base(DMEPacketType.DMEPKT_XYAlignment)
 		{
 			Command = (XYAlignmentCommand)native->Command;
-			Origin = new double[] { native->Origin[0], native->Origin[1], native->Origin[2] };
-			XCoordinate = new double[] { native->XCoordinate[0], native->XCoordinate[1], native->XCoordinate[2] };
-			YCoordinate = new double[] { native->YCoordinate[0], native->YCoordinate[1], native->YCoordinate[2] };
+			Origin = NativeVector.ToArray(native->Origin);
+			XCoordinate = NativeVector.ToArray(native->XCoordinate);
+			YCoordinate = NativeVector.ToArray(native->YCoordinate);
 		}
 	};
 }

@@ -156,6 +156,19 @@ namespace Velvovex
 		}
 	}
 }
+namespace Velvovex
+{
+	internal static class NativeVector
+	{
+		/// <summary>
+		/// Copies the engine's vector of three doubles into a managed array.
+		/// </summary>
+		internal static unsafe double[] ToArray(double* vector)
+		{
+			return new double[] { vector[0], vector[1], vector[2] };
+		}
+	}
+}
 namespace msclr.interop
 {
 	internal class context_node_base

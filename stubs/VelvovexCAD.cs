@@ -153,8 +153,16 @@ namespace VelvovexCAD
 		/// </summary>
 		public bool RaiseFileLoadState(int loadState, int percentageComplete)
 		{
+			return RaiseFileLoadState(_fileLoadState, loadState, percentageComplete);
+		}
+
+		/// <summary>
+		/// Calls a file load callback, the kernel's or the viewer's; returns the Cancel written back.
+		/// </summary>
+		internal static bool RaiseFileLoadState(IntPtr callback, int loadState, int percentageComplete)
+		{
 			bool cancel = false;
-			((delegate* unmanaged[Cdecl]<int, int, bool*, void>)(void*)_fileLoadState)(loadState, percentageComplete, &cancel);
+			((delegate* unmanaged[Cdecl]<int, int, bool*, void>)(void*)callback)(loadState, percentageComplete, &cancel);
 			return cancel;
 		}
 
@@ -255,9 +263,7 @@ namespace VelvovexCAD
 		/// </summary>
 		public bool RaiseFileLoadState(int loadState, int percentageComplete)
 		{
-			bool cancel = false;
-			((delegate* unmanaged[Cdecl]<int, int, bool*, void>)(void*)_fileLoadState)(loadState, percentageComplete, &cancel);
-			return cancel;
+			return GeometryEngine.RaiseFileLoadState(_fileLoadState, loadState, percentageComplete);
 		}
 	}
 
