@@ -221,6 +221,7 @@ namespace msclr.interop
 		private unsafe void ReleaseBuffer()
 		{
 			NativeMethods.DeleteArray((void*)_ptr);
+			_ptr = null;
 			GC.KeepAlive(this);
 		}
 
@@ -231,7 +232,8 @@ namespace msclr.interop
 		[HandleProcessCorruptedStateExceptions]
 		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
 		{
-			// Runs whatever the value of disposing, so the buffer is deleted on every call.
+			// Runs whatever the value of disposing; the pointer is nulled after the delete, so a
+			// second call deletes nothing.
 			ReleaseBuffer();
 		}
 
@@ -261,6 +263,7 @@ namespace msclr.interop
 			if (_ip != IntPtr.Zero)
 			{
 				Marshal.FreeHGlobal(_ip);
+				_ip = IntPtr.Zero;
 			}
 		}
 
