@@ -77,8 +77,8 @@ namespace Velvovex
             this.DisplayOptions.AxisCrossOptions.ShowAxisCross = true;
             this.DisplayOptions.AxisCrossOptions.AxisCrossSize = 25;
             this.DisplayOptions.AxisCrossOptions.Origin = AxisCrossPosition.AC_BOTTOM_RIGHT;
-            this.DisplayOptions.AxisCrossOptions.MarginPixels  = (int)20;
-            this.DisplayOptions.AxisCrossOptions.MinSizePixels = (int)32;
+            this.DisplayOptions.AxisCrossOptions.MarginPixels  = 20;
+            this.DisplayOptions.AxisCrossOptions.MinSizePixels = 32;
 
             this.DisplayOptions.AxisCrossOptions.ShowRotationCube = true;
             this.DisplayOptions.AxisCrossOptions.RotationCubeSize   = 40;
@@ -393,10 +393,6 @@ namespace Velvovex
         /// </summary>
         private void OnKeyboardEvent([MarshalAs(UnmanagedType.I4)] CADTypes.KeyValue key, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState modifiers, [MarshalAs(UnmanagedType.U1)] bool pressed)
         {
-            object[] ParameterList = new object[3];
-            ParameterList[0] =  key;
-            ParameterList[1] =  modifiers;
-            ParameterList[2] =  pressed;
             // Raised synchronously on the thread that delivered the key event. Subscribers that
             // touch controls must marshal to the UI thread themselves.
             if (this.KeyboardEvent != null)
@@ -408,10 +404,6 @@ namespace Velvovex
         /// </summary>
         private void OnLocationEvent(int xPos, int yPos)
         {
-            object[] ParameterList = new object[2];
-            ParameterList[0] = xPos;
-            ParameterList[1] = yPos;
-
             // The event is copied to a local so that an unsubscribe on another thread between the
             // null check and the call cannot leave a null delegate to invoke.
             LocationEventDelegate eltemp = this.LocationEvent;
@@ -424,14 +416,6 @@ namespace Velvovex
         /// </summary>
         private void OnMouseButtonEvent(int xPos, int yPos, [MarshalAs(UnmanagedType.I4)] CADTypes.MouseButtonValue mb, [MarshalAs(UnmanagedType.U1)] bool pressed, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState modifiers, [MarshalAs(UnmanagedType.I4)] CADTypes.ClickObject clickObject, ref int Handled)
         {
-            object[] ParameterList = new object[7];
-            ParameterList[0] = xPos;
-            ParameterList[1] = yPos;
-            ParameterList[2] = mb;
-            ParameterList[3] = pressed;
-            ParameterList[4] = modifiers;
-            ParameterList[5] = clickObject;
-            ParameterList[6] = Handled;
             // Raised directly on the calling thread, not marshalled to the UI thread, so that
             // Handled can return to the native viewer before this method exits.
             if (this.MouseButtonEvent != null)
@@ -486,9 +470,8 @@ namespace Velvovex
             // The native details are wrapped here, while still on the native callback, because
             // only the managed CADShapeDetails is queued for the UI thread. Subscribers never
             // receive the raw pointer.
-            CADShapeDetails d = new CADShapeDetails(details);
             ParameterList[0] = selected;
-            ParameterList[1] = d;
+            ParameterList[1] = new CADShapeDetails(details);
 
             _hostControl.BeginInvoke(_pickedShapeDelegateDeferred, ParameterList);
         }
@@ -504,26 +487,26 @@ namespace Velvovex
             // Dispatches on the native packet type and builds the matching managed packet from a
             // pointer cast to that native layout. Each case must pair a packet type with its own
             // native struct, or the constructor reads the wrong layout.
-            switch (((VelvovexCAD.DMEPacket_Base*)pPacket)->PacketType)
+            switch (pPacket->PacketType)
             {
             case DMEPacketType.DME_UPDATESTATE:
-                returnPacket = (DMEInterface.DMEPacket_Update)(new DMEInterface.DMEPacket_Update((VelvovexCAD.DMEPacket_Update*)pPacket));
+                returnPacket = new DMEInterface.DMEPacket_Update((VelvovexCAD.DMEPacket_Update*)pPacket);
                 break;
 
             case DMEPacketType.DME_DIALOGOPEN:
-                returnPacket = (DMEInterface.DMEPacket_Open)(new DMEInterface.DMEPacket_Open((VelvovexCAD.DMEPacket_Open*)pPacket));
+                returnPacket = new DMEInterface.DMEPacket_Open((VelvovexCAD.DMEPacket_Open*)pPacket);
                 break;
 
             case DMEPacketType.DME_DIALOGCLOSE:
-                returnPacket = (DMEInterface.DMEPacket_Close)(new DMEInterface.DMEPacket_Close((VelvovexCAD.DMEPacket_Close*)pPacket));
+                returnPacket = new DMEInterface.DMEPacket_Close((VelvovexCAD.DMEPacket_Close*)pPacket);
                 break;
 
             case DMEPacketType.DME_APPLICATIONCOMMAND:
-                returnPacket = (DMEInterface.DMEPacket_AppCommand)(new DMEInterface.DMEPacket_AppCommand((VelvovexCAD.DMEPacket_AppCommand*)pPacket));
+                returnPacket = new DMEInterface.DMEPacket_AppCommand((VelvovexCAD.DMEPacket_AppCommand*)pPacket);
                 break;
 
             case DMEPacketType.DME_XYALIGNMENT:
-                returnPacket = (DMEInterface.DMEPacket_XYAlignment)(new DMEInterface.DMEPacket_XYAlignment((VelvovexCAD.DMEPacket_XYAlignment*)pPacket));
+                returnPacket = new DMEInterface.DMEPacket_XYAlignment((VelvovexCAD.DMEPacket_XYAlignment*)pPacket);
                 break;
 
             // An unknown packet type still produces an event, carrying an empty base packet, so
