@@ -205,11 +205,11 @@ namespace Velvovex
         /// </summary>
         public event KeyboardEventDelegate KeyboardEvent;
 
-        protected void raise_KeyboardEvent([MarshalAs(UnmanagedType.I4)] CADTypes.KeyValue value0, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState value1, [MarshalAs(UnmanagedType.U1)] bool value2)
+        protected void raise_KeyboardEvent([MarshalAs(UnmanagedType.I4)] CADTypes.KeyValue key, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState modifiers, [MarshalAs(UnmanagedType.U1)] bool pressed)
         {
             if (this.KeyboardEvent != null)
             {
-                this.KeyboardEvent(value0, value1, value2);
+                this.KeyboardEvent(key, modifiers, pressed);
             }
         }
 
@@ -226,11 +226,11 @@ namespace Velvovex
         /// </summary>
         public event LocationEventDelegate LocationEvent;
 
-        protected void raise_LocationEvent(int value0, int value1)
+        protected void raise_LocationEvent(int xPos, int yPos)
         {
             if (this.LocationEvent != null)
             {
-                this.LocationEvent(value0, value1);
+                this.LocationEvent(xPos, yPos);
             }
         }
 
@@ -251,11 +251,11 @@ namespace Velvovex
         /// </summary>
         public event MouseButtonEventDelegate MouseButtonEvent;
 
-        protected void raise_MouseButtonEvent(int value0, int value1, [MarshalAs(UnmanagedType.I4)] CADTypes.MouseButtonValue value2, [MarshalAs(UnmanagedType.U1)] bool value3, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState value4, [MarshalAs(UnmanagedType.I4)] CADTypes.ClickObject value5, ref int value6)
+        protected void raise_MouseButtonEvent(int xPos, int yPos, [MarshalAs(UnmanagedType.I4)] CADTypes.MouseButtonValue mb, [MarshalAs(UnmanagedType.U1)] bool pressed, [MarshalAs(UnmanagedType.I4)] CADTypes.KeyState modifiers, [MarshalAs(UnmanagedType.I4)] CADTypes.ClickObject clickObject, ref int Handled)
         {
             if (this.MouseButtonEvent != null)
             {
-                this.MouseButtonEvent(value0, value1, value2, value3, value4, value5, ref value6);
+                this.MouseButtonEvent(xPos, yPos, mb, pressed, modifiers, clickObject, ref Handled);
             }
         }
 
@@ -272,11 +272,11 @@ namespace Velvovex
         /// </summary>
         public event ViewChangeDelegate ViewChangeEvent;
 
-        protected void raise_ViewChangeEvent([MarshalAs(UnmanagedType.I4)] CADTypes.ViewChangeState value0, [MarshalAs(UnmanagedType.I4)] CADTypes.ViewChanges value1)
+        protected void raise_ViewChangeEvent([MarshalAs(UnmanagedType.I4)] CADTypes.ViewChangeState changeState, [MarshalAs(UnmanagedType.I4)] CADTypes.ViewChanges changes)
         {
             if (this.ViewChangeEvent != null)
             {
-                this.ViewChangeEvent(value0, value1);
+                this.ViewChangeEvent(changeState, changes);
             }
         }
 
@@ -297,11 +297,11 @@ namespace Velvovex
         /// </summary>
         public event PickedPointDelegate PickedPointEvent;
 
-        protected void raise_PickedPointEvent(float value0, float value1, float value2, float value3, float value4, float value5, float value6, [MarshalAs(UnmanagedType.U1)] bool value7, int value8)
+        protected void raise_PickedPointEvent(float X, float Y, float Z, float i, float j, float k, float r, [MarshalAs(UnmanagedType.U1)] bool buttonPressed, int faceId)
         {
             if (this.PickedPointEvent != null)
             {
-                this.PickedPointEvent(value0, value1, value2, value3, value4, value5, value6, value7, value8);
+                this.PickedPointEvent(X, Y, Z, i, j, k, r, buttonPressed, faceId);
             }
         }
 
@@ -324,11 +324,11 @@ namespace Velvovex
         /// </summary>
         public event PickedShapeDelegateManaged PickedShapeEvent;
 
-        protected void raise_PickedShapeEvent([MarshalAs(UnmanagedType.U1)] bool value0, CADShapeDetails value1)
+        protected void raise_PickedShapeEvent([MarshalAs(UnmanagedType.U1)] bool selected, CADShapeDetails details)
         {
             if (this.PickedShapeEvent != null)
             {
-                this.PickedShapeEvent(value0, value1);
+                this.PickedShapeEvent(selected, details);
             }
         }
 
@@ -349,11 +349,11 @@ namespace Velvovex
         /// </summary>
         public event DMEInterfaceDelegateManaged DMEInterfaceEvent;
 
-        protected void raise_DMEInterfaceEvent(DMEInterface.DMEPacket_Base value0)
+        protected void raise_DMEInterfaceEvent(DMEInterface.DMEPacket_Base packet)
         {
             if (this.DMEInterfaceEvent != null)
             {
-                this.DMEInterfaceEvent(value0);
+                this.DMEInterfaceEvent(packet);
             }
         }
 
@@ -376,11 +376,11 @@ namespace Velvovex
         /// </summary>
         public event FileLoadStateDelegateManaged FileLoadStateEvent;
 
-        protected void raise_FileLoadStateEvent([MarshalAs(UnmanagedType.I4)] CADTypes.FileLoadState value0, int value1, ref bool value2)
+        protected void raise_FileLoadStateEvent([MarshalAs(UnmanagedType.I4)] CADTypes.FileLoadState loadState, int percentageComplete, ref bool Cancel)
         {
             if (this.FileLoadStateEvent != null)
             {
-                this.FileLoadStateEvent(value0, value1, ref value2);
+                this.FileLoadStateEvent(loadState, percentageComplete, ref Cancel);
             }
         }
 
