@@ -1,9 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 
-// Management event delegates
-using FileLoadStateDelegate_Unmanaged = Velvovex.GeometryEngine.FileLoadStateDelegate;
-
 namespace Velvovex
 {
 /// <summary>
@@ -40,7 +37,7 @@ public class GeometryEngine : IDisposable
 		_nativeCADKernel = nativeCADKernel;
 
 		// Create delegate for unmanaged code
-		_fileLoadStateDelegate = new FileLoadStateDelegate_Unmanaged(OnFileLoadStateCallback);
+		_fileLoadStateDelegate = new FileLoadStateDelegate(OnFileLoadStateCallback);
 		// and keep it loaded for the rest of our runtime
 		GC.KeepAlive(_fileLoadStateDelegate);
 
@@ -74,12 +71,12 @@ public class GeometryEngine : IDisposable
 
 	public event PointsFitStateDelegateManaged PointsFitStateEvent;
 
-	protected void raise_PointsFitStateEvent(int iteration, double rMSValue, ref bool cancel)
+	protected void raise_PointsFitStateEvent(int iteration, double RMSValue, ref bool cancel)
 	{
 		var e = PointsFitStateEvent;
 		if (e != null)
 		{
-			e(iteration, rMSValue, ref cancel);
+			e(iteration, RMSValue, ref cancel);
 		}
 	}
 
