@@ -198,10 +198,10 @@ namespace Velvovex
 			/// </summary>
 			public void Normalise()
 			{
-				double num = Math.Sqrt(DirectionX * DirectionX + DirectionY * DirectionY + DirectionZ * DirectionZ);
-				DirectionX /= num;
-				DirectionY /= num;
-				DirectionZ /= num;
+				double length = Math.Sqrt(DirectionX * DirectionX + DirectionY * DirectionY + DirectionZ * DirectionZ);
+				DirectionX /= length;
+				DirectionY /= length;
+				DirectionZ /= length;
 			}
 
 			/// <summary>

@@ -67,20 +67,17 @@ public partial class DMEInterface
 		{
 			// A packet is valid only when both the interface id and the signature match; a
 			// mismatch on either returns false.
-			unchecked
+			// Check if we're delaing with the correct DME ("{9DF3AC20-C894-4466-AEEA-8F8347034645}")
+			if (id != DMEInterface.InterfaceId)
 			{
-				// Check if we're delaing with the correct DME ("{9DF3AC20-C894-4466-AEEA-8F8347034645}")
-				if (id != DMEInterface.InterfaceId)
-				{
-					return false;
-				}
-				// Make sure the packet is for the correct interface
-				if (string.Compare(Signature.ToString("B"), DMEInterface.InterfaceSignatureString, true) != 0)
-				{
-					return false;
-				}
-				return true;
+				return false;
 			}
+			// Make sure the packet is for the correct interface
+			if (string.Compare(Signature.ToString("B"), DMEInterface.InterfaceSignatureString, true) != 0)
+			{
+				return false;
+			}
+			return true;
 		}
 	}
 
